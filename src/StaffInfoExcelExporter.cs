@@ -6,7 +6,6 @@ using Zalvotia.Ics.StaffManagement.FileManage;
 using Zalvotia.Ics.StaffManagement.StaffManage.Dtos;
 using NPOI.XSSF.UserModel;
 using Volo.Abp.BlobStoring;
-using Volo.Abp.Content;
 
 namespace Zalvotia.Ics.StaffManagement.StaffManage.StaffInfos.Exporting;
 
@@ -117,7 +116,7 @@ new ExcelHeaderModel()
                 _ => _.PostName,
                 _ => _.DepartmentInfoName,
                 _=>_.StaffCategoryName,
-                _ => _.CurrentInOutState == InOutState.InField ? "在场" : "出场",
+                _ => _.CurrentInOutState == InOutState.In ? "在场" : "出场",
                 _ => _.InTime == null ? "" : _.InTime.Value.ToString("yyyy-MM-dd"),
                 _ => _.OutTime == null ? "" : _.OutTime.Value.Date.ToString("yyyy-MM-dd")
                 );

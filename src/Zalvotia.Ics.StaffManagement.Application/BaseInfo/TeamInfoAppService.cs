@@ -9,7 +9,6 @@ using Volo.Abp.Application.Dtos;
 using Volo.Abp.Application.Services;
 using Volo.Abp.BlobStoring;
 using Volo.Abp.ObjectMapping;
-using Volo.Abp.Threading;
 
 namespace Zalvotia.Ics.StaffManagement.BaseInfo
 {

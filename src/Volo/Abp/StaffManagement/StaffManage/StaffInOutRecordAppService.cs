@@ -74,7 +74,7 @@ public class StaffInOutRecordAppService : CrudAppService<StaffInOutRecord, Staff
         {
             var entity =await _staffRepository.GetAsync(item);
             entity.CurrentInOutState = createInOutRecordsDto.InOutState;
-            if (createInOutRecordsDto.InOutState == InOutState.InField)
+            if (createInOutRecordsDto.InOutState == InOutState.In)
             {
                 entity.InTime = createInOutRecordsDto.InOrOutTime;
             }

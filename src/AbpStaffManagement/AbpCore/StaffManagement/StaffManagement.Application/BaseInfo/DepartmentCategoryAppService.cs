@@ -8,7 +8,6 @@ using Volo.Abp.Application.Services;
 using Volo.Abp.Application.Dtos;
 using System.Linq.Expressions;
 using Microsoft.Extensions.Localization;
-using Zalvotia.Ics.StaffManagement.Shared;
 using Microsoft.AspNetCore.Http;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.Formula.Functions;
