@@ -57,7 +57,7 @@ public abstract class ApiTest : IDisposable
     /// <summary>
     /// A staff with its own category, post and department; the ID number gives 1990-03-07 and male.
     /// </summary>
-    protected async Task<string> CreateStaff(string name, string cardNo = "110101199003074518", object extra = null)
+    protected async Task<Dictionary<string, object>> StaffBody(string name, string cardNo = "110101199003074518", object extra = null)
     {
         var staff = new Dictionary<string, object>
         {
@@ -76,8 +76,11 @@ public abstract class ApiTest : IDisposable
         {
             staff[property.Name] = property.GetValue(extra);
         }
-        return await Create("staff-info", staff);
+        return staff;
     }
+
+    protected async Task<string> CreateStaff(string name, string cardNo = "110101199003074518", object extra = null)
+        => await Create("staff-info", await StaffBody(name, cardNo, extra));
 
     public void Dispose()
     {
