@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Text;
 using NPOI.SS.UserModel;
 
@@ -51,13 +50,10 @@ public abstract class NpoiExcelImporterBase<TEntity>
     }
 
     /// <summary>
-    /// 文本、数字、日期单元格读为人看到的文字
+    /// 文本、数字单元格读为其文字；日期单元格读为 yyyy-MM-dd，带时间时加 HH:mm:ss
     /// </summary>
-    private static string CellText(ICell cell) => cell?.CellType switch
-    {
-        CellType.Numeric when DateUtil.IsCellDateFormatted(cell) && cell.DateCellValue is { } date
-            => date.ToString(date.TimeOfDay == TimeSpan.Zero ? "yyyy-MM-dd" : "yyyy-MM-dd HH:mm:ss"),
-        CellType.Numeric => cell.NumericCellValue.ToString(CultureInfo.InvariantCulture),
-        _ => cell?.ToString()
-    };
+    private static string CellText(ICell cell)
+        => cell?.CellType == CellType.Numeric && DateUtil.IsCellDateFormatted(cell) && cell.DateCellValue is { } date
+            ? date.ToString(date.TimeOfDay == TimeSpan.Zero ? "yyyy-MM-dd" : "yyyy-MM-dd HH:mm:ss")
+            : cell?.ToString();
 }
