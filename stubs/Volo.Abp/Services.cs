@@ -37,7 +37,10 @@ namespace Volo.Abp.BlobStoring
         public Task SaveAsync(string name, byte[] bytes) => File.WriteAllBytesAsync(PathOf(name), bytes);
 
         public async Task<byte[]?> GetAllBytesOrNullAsync(string name)
-            => File.Exists(PathOf(name)) ? await File.ReadAllBytesAsync(PathOf(name)) : null;
+        {
+            var path = PathOf(name);
+            return File.Exists(path) ? await File.ReadAllBytesAsync(path) : null;
+        }
 
         public Task DeleteAsync(string name)
         {
