@@ -69,6 +69,11 @@ public class BaseInfoTests : ApiTest
         Assert.Equal(HttpStatusCode.Unauthorized, response.StatusCode);
         Assert.Contains("\"error\"", await response.Content.ReadAsStringAsync());
         Assert.Equal(HttpStatusCode.Unauthorized, (await Anonymous.PostAsJsonAsync("api/app/staff-info/import-create-or-update-staff-infos", new { importKey = "姓名" })).StatusCode);
+        Assert.Equal(HttpStatusCode.Unauthorized, (await Anonymous.PostAsJsonAsync("api/app/staff-in-out-record/in-out-records", new { staffInfoIds = new[] { Guid.NewGuid() }, inOutState = 1 })).StatusCode);
+        Assert.Equal(HttpStatusCode.Unauthorized, (await Anonymous.PostAsJsonAsync("api/app/team-info/setting-team-staffs", new { teamId = Guid.NewGuid(), staffIds = Array.Empty<Guid>() })).StatusCode);
+        Assert.Equal(HttpStatusCode.Unauthorized, (await Anonymous.PostAsJsonAsync("api/app/team-info/setting-team-work-area", new { workAreaId = Guid.NewGuid(), teamIds = Array.Empty<Guid>() })).StatusCode);
+        Assert.Equal(HttpStatusCode.Unauthorized, (await Anonymous.GetAsync("api/app/staff-in-out-record/all-list")).StatusCode);
+        Assert.Equal(HttpStatusCode.Unauthorized, (await Anonymous.GetAsync("api/app/staff-info/all-list")).StatusCode);
     }
 
     [Fact]

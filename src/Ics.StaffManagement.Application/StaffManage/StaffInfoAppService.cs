@@ -187,6 +187,7 @@ namespace Zalvotia.Ics.StaffManagement.StaffManage
 
         public virtual async Task<ListResultDto<StaffInfoDto>> GetAllListAsync()
         {
+            await CheckGetListPolicyAsync();
             var staffInfos = await _repository.GetListAsync();
 
             return new ListResultDto<StaffInfoDto>(

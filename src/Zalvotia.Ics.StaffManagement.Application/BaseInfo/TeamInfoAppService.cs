@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using Volo.Abp.Application.Dtos;
 using Volo.Abp.Application.Services;
 using Volo.Abp.BlobStoring;
+using Volo.Abp.Domain.Entities;
 using Volo.Abp.ObjectMapping;
 
 namespace Zalvotia.Ics.StaffManagement.BaseInfo
@@ -88,6 +89,7 @@ namespace Zalvotia.Ics.StaffManagement.BaseInfo
 
         public virtual async Task SettingTeamWorkAreaAsync(SettingTeamWorkAreaInput settingTeamWorkAreaInput)
         {
+            await CheckUpdatePolicyAsync();
             var teams = await _repository.GetListAsync(p => p.WorkAreaId == settingTeamWorkAreaInput.WorkAreaId || p.WorkAreaId == null);
             foreach (var team in teams)
             {
@@ -107,8 +109,9 @@ namespace Zalvotia.Ics.StaffManagement.BaseInfo
 
         public virtual async Task SettingTeamStaffsAsync(SettingTeamStaffsInput settingTeamStaffsInput)
         {
+            await CheckUpdatePolicyAsync();
             var queryTeam = await _repository.WithDetailsAsync();
-            var teamInfo =  queryTeam.FirstOrDefault(p => p.Id == settingTeamStaffsInput.TeamId);
+            var teamInfo =  queryTeam.FirstOrDefault(p => p.Id == settingTeamStaffsInput.TeamId) ?? throw new EntityNotFoundException(typeof(TeamInfo), settingTeamStaffsInput.TeamId);
             foreach (var staff in teamInfo.StaffInfos.Where(p => !settingTeamStaffsInput.StaffIds.Contains(p.Id)).ToList())
             {
                 teamInfo.StaffInfos.Remove(staff);

@@ -59,6 +59,7 @@ public class StaffInOutRecordAppService : CrudAppService<StaffInOutRecord, Staff
 
     public virtual async Task<ListResultDto<StaffInOutRecordDto>> GetAllListAsync() 
     {
+        await CheckGetListPolicyAsync();
         var list = await _repository.GetListAsync();
         return new ListResultDto<StaffInOutRecordDto>
         (
@@ -68,6 +69,7 @@ public class StaffInOutRecordAppService : CrudAppService<StaffInOutRecord, Staff
 
     public virtual async Task CreateInOutRecords(CreateInOutRecordsDto createInOutRecordsDto) 
     {
+        await CheckCreatePolicyAsync();
         List<StaffInOutRecord> staffInOutRecords = new List<StaffInOutRecord>();
         List<StaffInfo> staffs = new List<StaffInfo>();
         foreach (var item in createInOutRecordsDto.StaffInfoIds)
