@@ -7,9 +7,9 @@ namespace Volo.Abp
 
 namespace Volo.Abp.Domain.Entities
 {
-    /// <summary>No entity of that type has that id; the host answers it with 404.</summary>
-    public class EntityNotFoundException(Type entityType, object id)
-        : Exception($"Entity {entityType.Name} with id {id} was not found.");
+    /// <summary>No entity of that type has that id, or matches the query; the host answers it with 404.</summary>
+    public class EntityNotFoundException(Type entityType, object? id = null)
+        : Exception(id == null ? $"No entity {entityType.Name} was found." : $"Entity {entityType.Name} with id {id} was not found.");
 }
 
 namespace Volo.Abp.DependencyInjection

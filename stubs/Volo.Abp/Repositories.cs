@@ -22,6 +22,8 @@ namespace Volo.Abp.Domain.Repositories
 
         Task<TEntity> GetAsync(TKey id);
 
+        Task<TEntity> GetAsync(Expression<Func<TEntity, bool>> predicate);
+
         Task<TEntity?> FirstOrDefaultAsync(Expression<Func<TEntity, bool>> predicate);
 
         Task<TEntity> InsertAsync(TEntity entity, bool autoSave = false);
@@ -59,6 +61,8 @@ namespace Volo.Abp.Domain.Repositories.EntityFrameworkCore
         public virtual Task<TEntity?> FindAsync(Expression<Func<TEntity, bool>> predicate) => FirstOrDefaultAsync(predicate);
 
         public virtual async Task<TEntity> GetAsync(TKey id) => await FindAsync(id) ?? throw new EntityNotFoundException(typeof(TEntity), id);
+
+        public virtual async Task<TEntity> GetAsync(Expression<Func<TEntity, bool>> predicate) => await FirstOrDefaultAsync(predicate) ?? throw new EntityNotFoundException(typeof(TEntity));
 
         public virtual Task<TEntity?> FirstOrDefaultAsync(Expression<Func<TEntity, bool>> predicate) => DbSet.FirstOrDefaultAsync(predicate);
 

@@ -81,5 +81,7 @@ public class BaseInfoTests : ApiTest
     {
         var error = await Send(HttpMethod.Get, $"api/app/education/{Guid.NewGuid()}", expected: HttpStatusCode.NotFound);
         Assert.NotEmpty(error.GetProperty("error").GetProperty("message").GetString());
+        await Send(HttpMethod.Post, "api/app/department-category/query-id-by-no?no=none", expected: HttpStatusCode.NotFound);
+        await Send(HttpMethod.Post, "api/app/team-info/setting-team-staffs", new { teamId = Guid.NewGuid(), staffIds = Array.Empty<Guid>() }, HttpStatusCode.NotFound);
     }
 }

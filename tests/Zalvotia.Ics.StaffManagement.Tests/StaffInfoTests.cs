@@ -110,6 +110,10 @@ public class StaffInfoTests : ApiTest
         Assert.Equal("photo", card.GetProperty("imgFileModel").GetProperty("fileToken").GetString());
         Assert.True(card.GetProperty("safeInfo").GetBoolean());
         Assert.False(card.GetProperty("teamTrainingInfo").GetBoolean());
+
+        await Send(HttpMethod.Delete, $"api/app/department-info/{department}");
+        card = await Get($"api/app/staff-info/{id}/no-permission");
+        Assert.Equal("", card.GetProperty("staffInfos").EnumerateArray().Single(i => i.GetProperty("label").GetString() == "部门名称").GetProperty("desc").GetString());
     }
 
     [Fact]

@@ -337,11 +337,11 @@ namespace Zalvotia.Ics.StaffManagement.StaffManage
             };
 
             var departmentInfo = await _departmentInfoRepository.FindAsync(dto.DepartmentInfoId);
-            dto.DepartmentInfoName = departmentInfo.Name;
+            dto.DepartmentInfoName = departmentInfo?.Name ?? "";
 
 
             //获取部门 属于的单位
-            var com = await _companyInfoRepository!.FindAsync(p => p.Id == departmentInfo!.CompanyInfoId);
+            var com = departmentInfo == null ? null : await _companyInfoRepository!.FindAsync(p => p.Id == departmentInfo.CompanyInfoId);
 
             var staffInfos = new List<StaffInfoKey>(7)
             {

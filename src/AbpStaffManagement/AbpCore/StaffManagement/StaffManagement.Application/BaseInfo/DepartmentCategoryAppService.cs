@@ -52,7 +52,7 @@ namespace Zalvotia.Ics.StaffManagement.BaseInfo
 
         public virtual async Task<Guid> QueryIdByNoAsync(string no)
         {
-            return (await _repository.FirstOrDefaultAsync(p => p.No == no)).Id;
+            return (await _repository.GetAsync(p => p.No == no)).Id;
         }
     }
 }
