@@ -62,7 +62,7 @@ public class StaffInfoListExcelDataReader : NpoiExcelImporterBase<ImportStaffInf
         }
         catch (Exception exception)
         {
-            stackInfo.Exception = exception.Message;
+            exceptionMessage.Append(exception.Message);
         }
 
         stackInfo.Exception = exceptionMessage.ToString();
