@@ -110,7 +110,7 @@ new ExcelHeaderModel()
                 _ => _.CardNo,
                 _ => _.Nation,
                 _ => _.Birthday == null ? "" : _.Birthday.Value.ToString("yyyy-MM-dd"),
-                _ => _.Birthday == null ? "" : DateTime.Now.Year - _.Birthday.Value.Year,
+                _ => _.Birthday == null ? "" : _.Age,
                 _ => _.Address,
                 _ => _.PhoneNo,
                 _ => _.PostName,

@@ -13,6 +13,7 @@ public class ExcelTests : ApiTest
         var leaving = await CreateStaff("王五", "110101199512304528");
         await CreateStaff("李四");
         await Post("api/app/staff-in-out-record/in-out-records", new { staffInfoIds = new[] { leaving }, inOutState = 1, inOrOutTime = "2026-06-01T17:00:00" });
+        await Send(HttpMethod.Delete, $"api/app/department-info/{(await Get($"api/app/staff-info/{leaving}")).GetProperty("departmentInfoId").GetString()}");
 
         var file = await Get("api/app/staff-info/staff-infos-to-excel?Name=王");
         Assert.Equal("人员数据.xlsx", file.GetProperty("fileName").GetString());
@@ -24,8 +25,8 @@ public class ExcelTests : ApiTest
         Assert.Equal("出场时间", sheet.GetRow(0).GetCell(14).StringCellValue);
         Assert.Equal(7680, sheet.GetColumnWidth(4));
         Assert.Equal(1, sheet.LastRowNum);
-        Assert.Equal(["王五", "女", "1995-12-30", (DateTime.Now.Year - 1995).ToString(), "出场", "2026-03-01", "2026-06-01"],
-            new[] { 1, 2, 5, 6, 12, 13, 14 }.Select(c => sheet.GetRow(1).GetCell(c).StringCellValue));
+        Assert.Equal(["王五", "女", "1995-12-30", (DateTime.Today.Year - (DateTime.Today < new DateTime(DateTime.Today.Year, 12, 30) ? 1996 : 1995)).ToString(), "", "出场", "2026-03-01", "2026-06-01"],
+            new[] { 1, 2, 5, 6, 10, 12, 13, 14 }.Select(c => sheet.GetRow(1).GetCell(c).StringCellValue));
     }
 
     [Fact]

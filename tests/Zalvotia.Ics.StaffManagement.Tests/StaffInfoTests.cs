@@ -44,7 +44,7 @@ public class StaffInfoTests : ApiTest
         var staff = await Get($"api/app/staff-info/{id}");
         Assert.Equal(["管理人员", "一分部", "电工", "一班", "本科"],
             new[] { "staffCategoryName", "departmentInfoName", "postName", "teamName", "educationName" }.Select(p => staff.GetProperty(p).GetString()));
-        Assert.Equal(DateTime.Now.Year - 1995, staff.GetProperty("age").GetInt32());
+        Assert.Equal(DateTime.Today.Year - (DateTime.Today < new DateTime(DateTime.Today.Year, 12, 30) ? 1996 : 1995), staff.GetProperty("age").GetInt32());
 
         body["cardNo"] = "110101198001011234";
         await Put($"api/app/staff-info/{id}", body);

@@ -268,9 +268,12 @@ namespace Zalvotia.Ics.StaffManagement.StaffManage
             var query = await CreateFilteredQueryAsync(input);
 
            var  query2= from q in query
-                    join staffCategory in await _staffCategoryRepository.GetQueryableAsync() on q.StaffCategoryId equals staffCategory.Id
-                     join departmentInfo in await _departmentInfoRepository.GetQueryableAsync() on q.DepartmentInfoId equals departmentInfo.Id
-                     join postInfo in await _postInfoRepository.GetQueryableAsync() on q.PostId equals postInfo.Id
+                    join staffCategory in await _staffCategoryRepository.GetQueryableAsync() on q.StaffCategoryId equals staffCategory.Id into staffCategories
+                    from staffCategory in staffCategories.DefaultIfEmpty()
+                     join departmentInfo in await _departmentInfoRepository.GetQueryableAsync() on q.DepartmentInfoId equals departmentInfo.Id into departmentInfos
+                     from departmentInfo in departmentInfos.DefaultIfEmpty()
+                     join postInfo in await _postInfoRepository.GetQueryableAsync() on q.PostId equals postInfo.Id into postInfos
+                     from postInfo in postInfos.DefaultIfEmpty()
                         select new { q, staffCategory, departmentInfo, postInfo };
             var ret= await  AsyncExecuter.ToListAsync(query2);
 

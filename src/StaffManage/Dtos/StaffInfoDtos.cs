@@ -57,9 +57,17 @@ public class StaffInfoDto : EntityDto<Guid>
     public bool Sex { get; set; }
 
     /// <summary>
-    /// 年龄（按出生年份计）
+    /// 年龄（周岁：今年生日未到时少一岁）
     /// </summary>
-    public int Age => Birthday == null ? 0 : DateTime.Now.Year - Birthday.Value.Year;
+    public int Age
+    {
+        get
+        {
+            if (Birthday == null) return 0;
+            var age = DateTime.Today.Year - Birthday.Value.Year;
+            return Birthday.Value.Date > DateTime.Today.AddYears(-age) ? age - 1 : age;
+        }
+    }
 
     public InOutState CurrentInOutState { get; set; }
 
