@@ -8,7 +8,7 @@ public class BaseInfoTests : ApiTest
     /// <summary>
     /// Create two, page with a filter (sorted, one a page), all list, update, delete.
     /// </summary>
-    private async Task<(string First, string Second)> CrudJob(string service, object extra = null)
+    private async Task<(string First, string Second)> CreatePageUpdateDelete(string service, object extra = null)
     {
         object Body(string name, string no) => extra == null ? new { name, no } : new { name, no, extra };
         var first = await Create(service, Body("甲一", "01"));
@@ -28,25 +28,25 @@ public class BaseInfoTests : ApiTest
     }
 
     [Fact]
-    public Task StaffCategories() => CrudJob("staff-category");
+    public Task StaffCategories() => CreatePageUpdateDelete("staff-category");
 
     [Fact]
-    public Task Educations() => CrudJob("education");
+    public Task Educations() => CreatePageUpdateDelete("education");
 
     [Fact]
-    public Task CardCategories() => CrudJob("has-card-category");
+    public Task CardCategories() => CreatePageUpdateDelete("has-card-category");
 
     [Fact]
     public async Task DepartmentCategories_and_id_by_number()
     {
-        var (first, _) = await CrudJob("department-category");
+        var (first, _) = await CreatePageUpdateDelete("department-category");
         Assert.Equal(first, (await Post("api/app/department-category/query-id-by-no?no=01")).GetString());
     }
 
     [Fact]
     public async Task Posts_filtered_by_staff_category()
     {
-        await CrudJob("post-info");
+        await CreatePageUpdateDelete("post-info");
         var category = await Create("staff-category", new { name = "作业人员", no = "9" });
         await Create("post-info", new { name = "焊工", no = "9", staffCategoryId = category });
         Assert.Equal(["焊工"], Names(await Get($"api/app/post-info?StaffCategoryId={category}")));
@@ -55,7 +55,7 @@ public class BaseInfoTests : ApiTest
     [Fact]
     public async Task Departments_filtered_and_listed_by_category()
     {
-        await CrudJob("department-info");
+        await CreatePageUpdateDelete("department-info");
         var category = await Create("department-category", new { name = "施工单位", no = "A" });
         await Create("department-info", new { name = "一分部", no = "B", departmentCategoryId = category });
         Assert.Equal(["一分部"], Names(await Get($"api/app/department-info?DepartmentCategoryId={category}")));
