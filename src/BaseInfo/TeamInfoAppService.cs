@@ -60,21 +60,21 @@ namespace Zalvotia.Ics.StaffManagement.BaseInfo
             query = query.OrderBy(input.Sorting ?? "teamInfo.id asc").PageBy(input);
 
             var queryResult = await AsyncExecuter.ToListAsync(query);
-            var teamInfoEntities = new List<TeamInfoDto>();
+            var teamInfoDtos = new List<TeamInfoDto>();
             foreach (var item in queryResult)
             {
-                var teamInfoEntity = await MapToGetListOutputDtoAsync(item.teamInfo);
-                teamInfoEntity.Staffs = ObjectMapper.Map<List<StaffInfo>, List<StaffManage.Dtos.StaffInfoDto>>(item.staffs.ToList());
-                teamInfoEntities.Add(teamInfoEntity);
+                var teamInfoDto = await MapToGetListOutputDtoAsync(item.teamInfo);
+                teamInfoDto.Staffs = ObjectMapper.Map<List<StaffInfo>, List<StaffManage.Dtos.StaffInfoDto>>(item.staffs.ToList());
+                teamInfoDtos.Add(teamInfoDto);
             }
-            return new PagedResultDto<TeamInfoDto>(totalCount, teamInfoEntities);
+            return new PagedResultDto<TeamInfoDto>(totalCount, teamInfoDtos);
         }
 
         public virtual async Task<ListResultDto<TeamInfoDto>> GetAllListAsync()
         {
-            var query = await _repository.GetListAsync();
+            var teams = await _repository.GetListAsync();
 
-            return new ListResultDto<TeamInfoDto>(ObjectMapper.Map<List<TeamInfo>, List<TeamInfoDto>>(query));
+            return new ListResultDto<TeamInfoDto>(ObjectMapper.Map<List<TeamInfo>, List<TeamInfoDto>>(teams));
         }
 
 
@@ -82,9 +82,9 @@ namespace Zalvotia.Ics.StaffManagement.BaseInfo
         public virtual async Task<ListResultDto<TeamInfoDto>> GetAllListByWorkAreaIdAsync(Guid workAreaId)
         {
 
-            var query = await _repository.GetListAsync(p => p.WorkAreaId == workAreaId || p.WorkAreaId == null);
+            var teams = await _repository.GetListAsync(p => p.WorkAreaId == workAreaId || p.WorkAreaId == null);
 
-            return new ListResultDto<TeamInfoDto>(ObjectMapper.Map<List<TeamInfo>, List<TeamInfoDto>>(query));
+            return new ListResultDto<TeamInfoDto>(ObjectMapper.Map<List<TeamInfo>, List<TeamInfoDto>>(teams));
         }
 
         public virtual async Task SettingTeamWorkAreaAsync(SettingTeamWorkAreaInput settingTeamWorkAreaInput)
@@ -117,8 +117,8 @@ namespace Zalvotia.Ics.StaffManagement.BaseInfo
                 teamInfo.StaffInfos.Remove(staff);
             }
 
-            var querStaff = await _staffRepository.GetQueryableAsync();
-            var staffs = querStaff.Where(p => settingTeamStaffsInput.StaffIds.Contains(p.Id)).ToList();
+            var queryStaff = await _staffRepository.GetQueryableAsync();
+            var staffs = queryStaff.Where(p => settingTeamStaffsInput.StaffIds.Contains(p.Id)).ToList();
             foreach (var staff in staffs)
             {
                 teamInfo.StaffInfos.Add(staff);

@@ -11,7 +11,7 @@ public static class IdCardHelper
     /// <summary>
     /// 出生日期：第7到14位（yyyyMMdd）
     /// </summary>
-    public static DateTime GetBrithdayFromIdCard(string cardNo)
+    public static DateTime GetBirthdayFromIdCard(string cardNo)
     {
         if (cardNo?.Length != 18 || !DateTime.TryParseExact(cardNo.Substring(6, 8), "yyyyMMdd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var birthday))
         {

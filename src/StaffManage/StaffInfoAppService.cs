@@ -153,8 +153,8 @@ namespace Zalvotia.Ics.StaffManagement.StaffManage
             var staffInfos = new List< StaffInfoDto >();
             foreach (var r in result)
             {
-               var dt=  await MapToGetListOutputDtoAsync(r.staffInfo);
-                staffInfos.Add(dt);
+               var dto=  await MapToGetListOutputDtoAsync(r.staffInfo);
+                staffInfos.Add(dto);
             }
             return new PagedResultDto<StaffInfoDto>(
                 totalCount,
@@ -201,7 +201,7 @@ namespace Zalvotia.Ics.StaffManagement.StaffManage
             var entity = await MapToEntityAsync(input);
 
 
-            entity.Birthday = IdCardHelper.GetBrithdayFromIdCard(input.CardNo);
+            entity.Birthday = IdCardHelper.GetBirthdayFromIdCard(input.CardNo);
             entity.Sex = IdCardHelper.GetSexFromIdCard(input.CardNo);
 
             entity.CurrentInOutState = InOutState.In;
@@ -257,7 +257,7 @@ namespace Zalvotia.Ics.StaffManagement.StaffManage
         {
             entity.SetCardNoImgs(updateInput.CardNoImgs);
             entity.SetStaffImgInfo(updateInput.ImgFileModel);
-            updateInput.Birthday = IdCardHelper.GetBrithdayFromIdCard(updateInput.CardNo);
+            updateInput.Birthday = IdCardHelper.GetBirthdayFromIdCard(updateInput.CardNo);
             updateInput.Sex = IdCardHelper.GetSexFromIdCard(updateInput.CardNo);
             await base.MapToEntityAsync(updateInput, entity);
         }
@@ -267,33 +267,33 @@ namespace Zalvotia.Ics.StaffManagement.StaffManage
 
             var query = await CreateFilteredQueryAsync(input);
 
-           var  query2= from q in query
-                    join staffCategory in await _staffCategoryRepository.GetQueryableAsync() on q.StaffCategoryId equals staffCategory.Id into staffCategories
+           var  joinedQuery= from staffInfo in query
+                    join staffCategory in await _staffCategoryRepository.GetQueryableAsync() on staffInfo.StaffCategoryId equals staffCategory.Id into staffCategories
                     from staffCategory in staffCategories.DefaultIfEmpty()
-                     join departmentInfo in await _departmentInfoRepository.GetQueryableAsync() on q.DepartmentInfoId equals departmentInfo.Id into departmentInfos
+                     join departmentInfo in await _departmentInfoRepository.GetQueryableAsync() on staffInfo.DepartmentInfoId equals departmentInfo.Id into departmentInfos
                      from departmentInfo in departmentInfos.DefaultIfEmpty()
-                     join postInfo in await _postInfoRepository.GetQueryableAsync() on q.PostId equals postInfo.Id into postInfos
+                     join postInfo in await _postInfoRepository.GetQueryableAsync() on staffInfo.PostId equals postInfo.Id into postInfos
                      from postInfo in postInfos.DefaultIfEmpty()
-                        select new { q, staffCategory, departmentInfo, postInfo };
-            var ret= await  AsyncExecuter.ToListAsync(query2);
+                        select new { staffInfo, staffCategory, departmentInfo, postInfo };
+            var rows= await  AsyncExecuter.ToListAsync(joinedQuery);
 
-            var staffInfoDto = new List<StaffInfoDto>();
-            foreach (var q in ret)
+            var staffInfoDtos = new List<StaffInfoDto>();
+            foreach (var row in rows)
             {
                
-                var dt = ObjectMapper.Map<StaffInfo, StaffInfoDto>(q.q);
+                var dto = ObjectMapper.Map<StaffInfo, StaffInfoDto>(row.staffInfo);
                 
-                dt.PostName = q.postInfo == null ? "" : q.postInfo!.Name;
+                dto.PostName = row.postInfo == null ? "" : row.postInfo.Name;
 
-                dt.DepartmentInfoName = q.departmentInfo == null ? "" : q.departmentInfo!.Name ;
+                dto.DepartmentInfoName = row.departmentInfo == null ? "" : row.departmentInfo.Name ;
 
 
 
-                dt.StaffCategoryName = q.staffCategory == null ? "" : q.staffCategory!.Name ;
+                dto.StaffCategoryName = row.staffCategory == null ? "" : row.staffCategory.Name ;
 
-                staffInfoDto.Add(dt);
+                staffInfoDtos.Add(dto);
             }
-            return staffInfoDto;
+            return staffInfoDtos;
 
 
         }
@@ -344,14 +344,14 @@ namespace Zalvotia.Ics.StaffManagement.StaffManage
 
 
             //获取部门 属于的单位
-            var com = departmentInfo == null ? null : await _companyInfoRepository!.FindAsync(p => p.Id == departmentInfo.CompanyInfoId);
+            var company = departmentInfo == null ? null : await _companyInfoRepository.FindAsync(p => p.Id == departmentInfo.CompanyInfoId);
 
             var staffInfos = new List<StaffInfoKey>(7)
             {
                 new StaffInfoKey { Label = "性别", Desc = dto.Sex ?"男":"女"},
                 new StaffInfoKey { Label = "身份证号", Desc = dto.CardNo},
                 new StaffInfoKey { Label = "籍贯", Desc = dto.Address},
-                new StaffInfoKey { Label = "单位名称", Desc = com?.Name},
+                new StaffInfoKey { Label = "单位名称", Desc = company?.Name},
 
                  new StaffInfoKey { Label = "人员编码", Desc = dto.Code},
                 new StaffInfoKey { Label = "部门名称", Desc = dto.DepartmentInfoName},
@@ -390,33 +390,33 @@ namespace Zalvotia.Ics.StaffManagement.StaffManage
         [Authorize("StaffManagement.StaffInfo.Create")]
         public virtual async Task<string> ImportCreateOrUpdateStaffInfos(ImportStaffInfosDto importStaffInfosDto)
         {
-            var bytes = await _tempBlobContainer!.GetAllBytesOrNullAsync(importStaffInfosDto.ExcelFileInfo!.FileToken!);
-            var staffInfos = _staffInfoListExcelDataReader.GetStaffInfosFromExcel(bytes!);
+            var bytes = await _tempBlobContainer.GetAllBytesOrNullAsync(importStaffInfosDto.ExcelFileInfo.FileToken);
+            var staffInfos = _staffInfoListExcelDataReader.GetStaffInfosFromExcel(bytes);
             if (staffInfos == null || !staffInfos.Any())
             {
                 return "未读取到有效的客户信息数据！";
             }
-            await _tempBlobContainer!.DeleteAsync(importStaffInfosDto.ExcelFileInfo!.FileToken!);
-            var invalidOrderCategories = await CreateStaffInfos(staffInfos, importStaffInfosDto.ImportKey, importStaffInfosDto.uploadStaffFolderImages);
-            if (!invalidOrderCategories.Any()) return "全部导入成功！";
+            await _tempBlobContainer.DeleteAsync(importStaffInfosDto.ExcelFileInfo.FileToken);
+            var invalidStaffInfos = await CreateStaffInfos(staffInfos, importStaffInfosDto.ImportKey, importStaffInfosDto.uploadStaffFolderImages);
+            if (!invalidStaffInfos.Any()) return "全部导入成功！";
             StringBuilder errMsg = new();
-            foreach (var invalidOrderCategory in invalidOrderCategories)
+            foreach (var invalidStaffInfo in invalidStaffInfos)
             {
-                errMsg.Append($"第{invalidOrderCategory.ExcelRowIndex}行数据：" + invalidOrderCategory.Exception + "</br>");
+                errMsg.Append($"第{invalidStaffInfo.ExcelRowIndex}行数据：" + invalidStaffInfo.Exception + "</br>");
             }
-            if (invalidOrderCategories.Count == staffInfos.Count)
+            if (invalidStaffInfos.Count == staffInfos.Count)
             {
                 errMsg.Append($"没有一条数据被成功导入！</br>");
             }
             else
             {
-                errMsg.Append($"有{staffInfos.Count - invalidOrderCategories.Count} 条数据被成功导入！" + "</br>");
+                errMsg.Append($"有{staffInfos.Count - invalidStaffInfos.Count} 条数据被成功导入！" + "</br>");
             }
-            return errMsg!.ToString();
+            return errMsg.ToString();
         }
         private async Task<List<ImportStaffInfoDto>> CreateStaffInfos(List<ImportStaffInfoDto> importDtos, string importKey, List<UploadStaffFolderImages> uploadStaffFolderImagesList)
         {
-            var invalidUserGroups = new List<ImportStaffInfoDto>();
+            var invalidStaffInfos = new List<ImportStaffInfoDto>();
             var staffCategories = await _staffCategoryRepository.GetListAsync();
             var posts = await _postInfoRepository.GetListAsync();
             var teamInfos = await _teamInfoRepository.GetListAsync();
@@ -557,20 +557,20 @@ namespace Zalvotia.Ics.StaffManagement.StaffManage
                     catch (UserFriendlyException ex)
                     {
                         importDto.Exception = ex.Message;
-                        invalidUserGroups.Add(importDto);
+                        invalidStaffInfos.Add(importDto);
                     }
                     catch (Exception ex)
                     {
                         importDto.Exception = ex.ToString();
-                        invalidUserGroups.Add(importDto);
+                        invalidStaffInfos.Add(importDto);
                     }
                 }
                 else
                 {
-                    invalidUserGroups.Add(importDto);
+                    invalidStaffInfos.Add(importDto);
                 }
             }
-            return invalidUserGroups;
+            return invalidStaffInfos;
         }
 
     }

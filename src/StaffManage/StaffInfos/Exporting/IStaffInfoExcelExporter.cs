@@ -7,5 +7,5 @@ namespace Zalvotia.Ics.StaffManagement.StaffManage.StaffInfos.Exporting;
 
 public interface IStaffInfoExcelExporter
 {
-    Task<FileInfoModel> ExportToFile(List<StaffInfoDto> equipmentSources);
+    Task<FileInfoModel> ExportToFile(List<StaffInfoDto> staffInfoSources);
 }

@@ -24,7 +24,7 @@ public class StaffInfoExcelExporter : NpoiExcelExporterBase, IStaffInfoExcelExpo
         return await CreateExcelPackage("人员数据.xlsx", excelPackage =>
         {
             var sheet = excelPackage.CreateSheet("StaffInfo");
-            var headeres = new List<ExcelHeaderModel>
+            var headers = new List<ExcelHeaderModel>
             {
                 new ExcelHeaderModel()
                 {
@@ -102,7 +102,7 @@ new ExcelHeaderModel()
                     HeaderWidth = 5120
                 }
             };
-            AddHeader(sheet, headeres);
+            AddHeader(sheet, headers);
             AddObjects(sheet, 2, staffInfoSources,
                 _ => _.Code,
                 _ => _.Name,
